@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Members take the values 0 to 3 in declaration order.
+/// </summary>
+public enum Direction
+{
+    LEFT,
+    RIGHT,
+    UP,
+    DOWN
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Pipemania
+{
+    /// <summary>
+    /// Marker component with no behaviour of its own.
+    /// </summary>
+    public class GUITile : MonoBehaviour
+    {
+        // Use this for initialization
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+    }
+}
