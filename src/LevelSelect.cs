@@ -26,6 +26,7 @@ public class LevelSelect : MonoBehaviour
 		TextAsset textAssets = Resources.Load<TextAsset>("levels");
 		object obj = Json.Deserialize(textAssets.text);
 		Levels levels = Deserializer.Deserialize<Levels>(obj);
+		levelData.levels = levels;
 
 		foreach (var but in buttons)
 		{

@@ -14,6 +14,11 @@ public class MapScroll : MonoBehaviour
 
 	void Start ()
 	{
+		// opens the map where the camera was the last time the menu was run
+		Vector3 lastPosition = camera.transform.position;
+		lastPosition.x = GameObject.Find("PlayerData").GetComponent<PlayerData>().GetLastCameraX(lastPosition.x);
+		camera.transform.position = lastPosition;
+
 		EventTrigger trigger = GetComponent<EventTrigger>();
 
 		EventTrigger.Entry entryDrag = new EventTrigger.Entry();

@@ -106,7 +106,7 @@ namespace Pipemania
                 //Move the ball
                 Vector3 direction = (targets.Peek() - transform.position).normalized * speed * Time.deltaTime;
                 // Snaps onto the target when this frame's step would overshoot it.
-                if (direction.magnitude > (targets.Peek() - transform.position).magnitude)
+                if (speed * Time.deltaTime >= (targets.Peek() - transform.position).magnitude)
                 {
                     transform.position = targets.Dequeue();
                     if (targets.Count == 0)

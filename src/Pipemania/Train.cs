@@ -21,7 +21,7 @@ namespace Pipemania {
             if (locked) return;
             if (!MakeMove ()) {
                 MoveForward ();
-                GameObject last = previousTiles.Last ();
+                GameObject last = previousTiles.LastOrDefault ();
                 if (last != null && toSpawn > 0) {
                     child = Object.Instantiate (trainPrefabs[Random.Range(0, trainPrefabs.Count)], last.transform.position, Quaternion.identity);
                     child.toSpawn = toSpawn - 1;
