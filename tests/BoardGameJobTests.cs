@@ -52,6 +52,7 @@ public class BoardGameJobTests : GameTest
         Run("wait 1");
         Assert.Equal(new Vector3(2, 0, 2), engine.position);
         Assert.Equal(carAt, car.position);
+        Assert.DoesNotContain("Exception", output.ToString());
     }
 
     [Fact]

@@ -92,7 +92,7 @@ public class MainGameJobTests : GameTest
         Assert.Equal(15, train.speed);
 
         Run("wait 2");
-        Assert.True(train.isStopped);
+        Assert.All(GameObject.FindObjectsOfType<SimpleTrain>(), car => Assert.True(car.isStopped));
         Assert.Equal(new Vector3(7, 0.1f, 3), train.transform.position);
         Assert.Equal(3, GameObject.FindGameObjectsWithTag("coin").Length);
         Assert.Null(GameObject.FindObjectsOfType<Coin>().FirstOrDefault(c => c.transform.position == new Vector3(5, 0.1f, 5)));
@@ -131,20 +131,12 @@ public class MainGameJobTests : GameTest
     [Fact]
     public void CoinPlannerLogsTheCoinSetsAndAppendsTheRoutesToItsFile()
     {
-        var folder = Directory.CreateTempSubdirectory().FullName;
-        var before = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(folder);
-        try
+        InNewProjectFolder(() =>
         {
             OpenLevel(1, 1);
             Run("coins", "coins");
             Assert.Contains("coin set: ", output.ToString());
             Assert.Equal(2 * 218, File.ReadAllLines("Assets/Resources/test.txt").Length);
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(before);
-            Directory.Delete(folder, true);
-        }
+        });
     }
 }
