@@ -25,8 +25,11 @@ public class MainGameJobTests : GameTest
     }
 
     [Fact]
-    public void TitleEscapeQuits()
+    public void TitleKeepsALockedLevelGreyAndEscapeQuits()
     {
+        Run("click Level2Button");
+        Assert.Equal(Color.grey, Find<Image>("Level2Button").color);
+        Assert.Equal("Title", Scene);
         Run("key Escape");
         Assert.True(Application.quitRequested);
     }

@@ -229,9 +229,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random();
-
-        public static void InitState(int seed) { random = new System.Random(seed); }
+        static readonly System.Random random = new System.Random();
 
         /// <summary>
         /// The maximum is excluded, and min comes back when max is not above it.
@@ -255,7 +253,6 @@ namespace UnityEngine
         public Vector3 max;
 
         public Vector3 size => max - min;
-        public Vector3 center => (min + max) / 2;
 
         public bool Intersects(Bounds other) =>
             min.x <= other.max.x && max.x >= other.min.x &&

@@ -103,7 +103,6 @@ namespace UnityEngine
         internal static double timeAsDouble;
 
         public static float deltaTime => 1f / 60f;
-        public static float time => (float)timeAsDouble;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }
