@@ -31,16 +31,19 @@ namespace UnityEngine
             StartNew();
             Physics.SendTriggers();
             Each("Update");
-            coroutines.RemoveAll(c => c.done || !c.owner || !c.owner.gameObject.activeInHierarchy);
+            coroutines.RemoveAll(c => !Alive(c));
             foreach (var coroutine in coroutines.ToList())
             {
-                if (!coroutine.done && coroutine.owner && coroutine.owner.gameObject.activeInHierarchy && coroutine.Ready) coroutine.Step();
+                if (Alive(coroutine) && coroutine.Ready) coroutine.Step();
             }
             Each("LateUpdate");
             DestroyPending();
             SceneManagement.SceneManager.LoadPending();
             DestroyPending();
         }
+
+        // A coroutine stops when it ends, or when its owner is destroyed or deactivated.
+        static bool Alive(Coroutine c) => !c.done && c.owner && c.owner.gameObject.activeInHierarchy;
 
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
