@@ -4,22 +4,8 @@ using UnityEngine;
 /// The player's progress, kept in PlayerPrefs so it outlasts the program: the best coin count of
 /// each level, their total and where the map camera was left. The object stays for the whole run.
 /// </summary>
-public class PlayerData : MonoBehaviour
+public class PlayerData : PersistentSingleton<PlayerData>
 {
-    public static PlayerData instance = null;
-
-    void Awake()
-    {
-        // Loading Title again makes a second copy, which gives way to the first.
-        if (instance != null && instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        instance = this;
-        DontDestroyOnLoad(gameObject);
-    }
-
     /// <summary>
     /// The best number of coins collected on the level, 0 when it was never finished.
     /// </summary>
