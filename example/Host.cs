@@ -164,7 +164,6 @@ public static class Host
     /// </summary>
     static void Coins()
     {
-        Directory.CreateDirectory("Assets/Resources");
         foreach (var set in new SearchForCoins().find(UnityEngine.Object.FindObjectOfType<Edges>()))
         {
             Console.WriteLine("coin set: " + string.Join(" ", set.Select(p => p.ToString())));

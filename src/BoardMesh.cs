@@ -8,8 +8,8 @@ using UnityEngine;
 public class BoardMesh : MonoBehaviour {
     public int width = 5;
     public int height = 5;
-    public Color32 firstColor = new Color32(1, 1, 1, 1);
-    public Color32 secondColor = new Color32(0, 0, 0, 1);
+    public Color32 firstColor = new Color32(255, 255, 255, 255);
+    public Color32 secondColor = new Color32(0, 0, 0, 255);
 
     private void Start()
     {
@@ -104,7 +104,11 @@ public class BoardMesh : MonoBehaviour {
     /// </summary>
     void OnValidate()
     {
-        GenerateMesh();
+        // Before Start has added a MeshFilter, there is no mesh to rebuild yet.
+        if (GetComponent<MeshFilter>() != null)
+        {
+            GenerateMesh();
+        }
     }
 
 	// Update is called once per frame

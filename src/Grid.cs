@@ -32,7 +32,7 @@ public class Grid : MonoBehaviour {
             for(var z = 0; z < nodeCountY; z++)
             {
                 // Tile centre in grid-local space: x = 1 with tile size 2 gives 3.
-                nodes[x, z] = new Vector3((x + 0.5f) * nodeSize.x, board.transform.position.y, (z + 0.5f) * nodeSize.y);
+                nodes[x, z] = new Vector3((x + 0.5f) * nodeSize.x, 0, (z + 0.5f) * nodeSize.y);
                 // The sensor is parented without keeping its world position, so the local position
                 // below is relative to the grid.
                 var tileSensor = Instantiate(tileSensorPrefab, gameObject.transform, false);

@@ -11,7 +11,11 @@ public class Rails : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        BuildBeams();
+        // Beams saved as children are left to Update, which replaces them.
+        if (transform.childCount == 0)
+        {
+            BuildBeams();
+        }
     }
 
     void BuildBeams()

@@ -216,6 +216,7 @@ public class SearchForCoins
         string fileName = "Assets/Resources/test.txt";
         // Appends one line per route, listing the missed cells as x + y*size. With size 5, (2,1)
         // is written as 7. The file grows on every run.
+        Directory.CreateDirectory(Path.GetDirectoryName(fileName));
         var text = new StreamWriter(fileName, true);
         // Largest routes come first. diff holds the cells a route misses, and a coin there blocks
         // that route. A set is kept only if it shares no cell with a set already kept, so the kept
@@ -296,10 +297,10 @@ public class SearchForCoins
     void iddfs()
     {
         float time = Time.realtimeSinceStartup;
-        Debug.Log("max path size: " + (size * size - startPath.Count - endPath.Count));
-        // Each depth i collects routes of exactly i steps. The bound is the number of cells on
-        // neither track.
-        for (int i = 0; i <= size * size - startPath.Count - endPath.Count; i++)
+        Debug.Log("max path size: " + (size * size - startPath.Count - endPath.Count + 1));
+        // Each depth i collects routes of exactly i steps. The bound is one step more than the
+        // number of cells on neither track, as start and end count in both tracks.
+        for (int i = 0; i <= size * size - startPath.Count - endPath.Count + 1; i++)
         {
             dls(start, i);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Pipemania;
 using UnityEngine;
 using Xunit;
@@ -79,16 +80,27 @@ public class BoardRulesTests : GameTest
     }
 
     [Fact]
-    public void CoinSetsBlockEveryRouteBetweenTheStations()
+    public void RoutesMayVisitEveryCellAndCoinSetsBlockEveryRoute()
     {
         InNewProjectFolder(() =>
         {
             OpenLevel(1, 1);
             var search = new SearchForCoins();
+            typeof(SearchForCoins).GetField("edges", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(search, Object.FindObjectOfType<Edges>());
+            foreach (var step in new[] { "init", "updatestartandend", "iddfs" })
+            {
+                typeof(SearchForCoins).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(search, null);
+            }
+            var paths = (List<List<Point2D>>)Field(search, "allPaths");
+            Assert.Equal(222, paths.Count);
+            Assert.Equal(4, paths.Count(path => path.Count == 25));
+
+            // With the second station on tile (4,1), no route visits every cell, so coin sets exist.
+            Find("TrainStation2").transform.position = new Vector3(9, 0.5f, 3);
+            search = new SearchForCoins();
             var sets = search.find(Object.FindObjectOfType<Edges>());
             var routes = (List<HashSet<Point2D>>)Field(search, "pathSets");
-            Assert.Equal(218, routes.Count);
-            Assert.All(routes, route => Assert.Subset(route, new HashSet<Point2D> { new Point2D(1, 3), new Point2D(2, 3), new Point2D(3, 2), new Point2D(3, 1) }));
+            Assert.All(routes, route => Assert.Subset(route, new HashSet<Point2D> { new Point2D(1, 3), new Point2D(2, 3), new Point2D(4, 1) }));
             Assert.NotEmpty(sets);
             Assert.All(sets, set => Assert.DoesNotContain(routes, route => set.All(route.Contains)));
         });

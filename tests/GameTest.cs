@@ -85,14 +85,13 @@ public abstract class GameTest : IDisposable
     protected static List<Vector2> Exits(params Vector2[] exits) => exits.ToList();
 
     /// <summary>
-    /// Runs the action in a new project folder, where the coin planner writes its file.
+    /// Runs the action in a new, empty project folder, where the coin planner writes its file.
     /// </summary>
     protected static void InNewProjectFolder(Action action)
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
         var before = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(folder);
-        Directory.CreateDirectory("Assets/Resources");
         try
         {
             action();

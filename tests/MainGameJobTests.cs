@@ -137,9 +137,11 @@ public class MainGameJobTests : GameTest
         InNewProjectFolder(() =>
         {
             OpenLevel(1, 1);
+            // With the second station on tile (4,1), no route visits every cell, so coin sets exist.
+            Find("TrainStation2").transform.position = new Vector3(9, 0.5f, 3);
             Run("coins", "coins");
             Assert.Contains("coin set: ", output.ToString());
-            Assert.Equal(2 * 218, File.ReadAllLines("Assets/Resources/test.txt").Length);
+            Assert.Equal(2 * 575, File.ReadAllLines("Assets/Resources/test.txt").Length);
         });
     }
 }

@@ -55,6 +55,21 @@ public class RouteRulesTests : GameTest
     }
 
     [Fact]
+    public void BoardIsAWhiteAndBlackCheckerAndItsSensorsLieOnIt()
+    {
+        var board = Find("BoardMesh");
+        var colors = (List<Color32>)Field(board.GetComponent<MeshFilter>().mesh, "colors");
+        Assert.Equal(new Color32(255, 255, 255, 255), colors[0]);
+        Assert.Equal(new Color32(0, 0, 0, 255), colors[4]);
+
+        board.transform.position = new Vector3(0, 1, 0);
+        var grid = new GameObject("RaisedGrid").AddComponent<Grid>();
+        grid.tileSensorPrefab = Find<Grid>("Grid").tileSensorPrefab;
+        Frames(1);
+        Assert.Equal(1, grid.coordsMap[2][3].transform.position.y);
+    }
+
+    [Fact]
     public void GeneratedPathHasAPointEveryUnitButTheLast()
     {
         var method = typeof(InputController).GetMethod("GeneratePath", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -28,7 +28,7 @@ namespace Pipemania
             // The backward flag stops MakeMove from pushing the tile just left onto the history
             // again.
             targets.Enqueue(previousTiles.Last().transform.position);
-            previousTiles.Remove(previousTiles.Last());
+            previousTiles.RemoveAt(previousTiles.Count - 1);
             backward = true;
         }
 
