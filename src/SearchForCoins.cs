@@ -247,16 +247,16 @@ public class SearchForCoins
                 }
                 text.WriteLine(line);
 
-                bool isOverlaping = true;
+                bool isExclusive = true;
                 foreach (var set in coinCandidates)
                 {
                     if (set.Overlaps(diff))
                     {
-                        isOverlaping = false;
+                        isExclusive = false;
                         break;
                     }
                 }
-                if (isOverlaping)
+                if (isExclusive)
                 {
                     coinCandidates.Add(diff);
                 }
