@@ -59,14 +59,14 @@ namespace Pipemania
             directions.Add(Vector2.up);
             directions.Add(Vector2.down);
 
-            List<Vector2> directions2 = new List<Vector2>();
+            List<Vector2> exits = new List<Vector2>();
 
             //Exit is seleted here.
             for (int j = 0; j < 2; j++)
             {
-                Vector2 tmp = directions[Random.Range(0, directions.Count)];
-                directions2.Add(tmp);
-                directions.Remove(tmp);
+                Vector2 exit = directions[Random.Range(0, directions.Count)];
+                exits.Add(exit);
+                directions.Remove(exit);
             }
 
             // About one piece in five is empty, with no exits; the directions drawn above are then
@@ -77,7 +77,7 @@ namespace Pipemania
                 return;
             }
 
-            variables.trackQueue.Add(directions2);
+            variables.trackQueue.Add(exits);
         }
 
         /// <summary>
