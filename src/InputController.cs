@@ -362,21 +362,21 @@ public class InputController : MonoBehaviour
     /// </summary>
     List<BoardEdge> FindEdges(Coords coords)
     {
-        List<BoardEdge> edgesFromLast = new List<BoardEdge>();
+        List<BoardEdge> tileEdges = new List<BoardEdge>();
 
         foreach (var edge in edges.edges)
         {
             if (edge.p1 == coords.point && !path.Contains(grid.coordsMap[edge.p2.x][edge.p2.y]))
             {
-                edgesFromLast.Add(edge);
+                tileEdges.Add(edge);
             }
             else if (edge.p2 == coords.point && !path.Contains(grid.coordsMap[edge.p1.x][edge.p1.y]))
             {
-                edgesFromLast.Add(edge);
+                tileEdges.Add(edge);
             }
         }
 
-        return edgesFromLast;
+        return tileEdges;
     }
 
     /// <summary>
