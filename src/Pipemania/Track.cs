@@ -27,9 +27,8 @@ namespace Pipemania {
         public bool locked;
 
         /// <summary>
-        /// Keys are compared by ListComparer, so a portals list matches only if it has the same
-        /// directions, presumably in the same order; a list like right, left finds no entry and
-        /// leaves the tile empty.
+        /// Keys are compared by ListComparer, so a portals list matches a key with the same
+        /// directions in any order; a list like right, left finds the left, right entry.
         /// </summary>
         Dictionary<List<Vector2>, Quaternion> railsRotations;
         Dictionary<List<Vector2>, GameObject> railsPrefabs;
