@@ -48,7 +48,7 @@ public class BoardMesh : MonoBehaviour {
         List<int> triangles = new List<int>();
         List<Color32> colors = new List<Color32>();
 
-        var vertextCounter = 0;
+        var vertexCounter = 0;
 
         for (int x = 0; x < width; x++)
         {
@@ -77,17 +77,17 @@ public class BoardMesh : MonoBehaviour {
 
                 // Order 0,2,1 then 0,3,2 is clockwise seen from above, which Unity treats as the
                 // front face, so the board shows from above.
-                triangles.Add(vertextCounter);
-                triangles.Add(vertextCounter + 2);
-                triangles.Add(vertextCounter + 1);
+                triangles.Add(vertexCounter);
+                triangles.Add(vertexCounter + 2);
+                triangles.Add(vertexCounter + 1);
 
-                triangles.Add(vertextCounter);
-                triangles.Add(vertextCounter + 3);
-                triangles.Add(vertextCounter + 2);
+                triangles.Add(vertexCounter);
+                triangles.Add(vertexCounter + 3);
+                triangles.Add(vertexCounter + 2);
 
                 // Each tile adds four vertices of its own, so tiles share none and keep flat
                 // colors.
-                vertextCounter += 4;
+                vertexCounter += 4;
             }
         }
 
